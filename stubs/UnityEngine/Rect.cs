@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine's Rect (no engine here): a 2D rectangle from its corner and size.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public partial struct Rect
+    {
+        public float x, y, width, height;
+
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+
+        public float xMin { get { return x; } }
+        public float yMin { get { return y; } }
+        public float xMax { get { return x + width; } }
+        public float yMax { get { return y + height; } }
+
+        public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
+    }
+}
