@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Keys shared by pickups, controllers and buffs; BuffContainer matches them by equality.
-/// </summary>
-public enum BuffList {Lockpick, Map, Bloodlust, Slow, Disarm, Curse, Adrenaline, Regen, Invise, Rage, RangeAttack}
-
 public class BloodlustBuff : Buff {
 	public BloodlustBuff () {
 		Key = BuffList.Bloodlust;

@@ -11,8 +11,11 @@ public class EnterInRoom : MonoBehaviour
 
     public InputField Password;
 
+    RoomInLobby selected;
+
     public void Open(RoomInLobby room)
     {
+        selected = room;
         // Shows the label text, not room.Info.Name.
         RoomHeader.text = "Room: " + room.NameLabel.text;
         gameObject.SetActive(true);
@@ -20,6 +23,17 @@ public class EnterInRoom : MonoBehaviour
 
     public void TryConnect()
     {
-        
+        // A room created without a password holds an empty one.
+        object password = selected.Info.CustomProperties["password"];
+        if (Password.text == (password == null ? string.Empty : password.ToString()))
+        {
+            Message.gameObject.SetActive(false);
+            PhotonNetwork.JoinRoom(selected.Info.Name);
+        }
+        else
+        {
+            Message.text = Application.systemLanguage == SystemLanguage.Russian ? "Неверный пароль." : "Wrong password.";
+            Message.gameObject.SetActive(true);
+        }
     }
 }
