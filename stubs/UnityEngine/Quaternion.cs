@@ -52,8 +52,27 @@ namespace UnityEngine
 
         static float Wrap(float a)
         {
-            a %= 360;
-            return a < 0 ? a + 360 : a;
+            a = a % 360 + 0f;
+            if (a < 0) a += 360;
+            return a >= 360 ? 0 : a;
+        }
+
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float d = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w, s = 1;
+            if (d < 0) { d = -d; s = -1; }
+            float ka = 1 - t, kb = t;
+            if (d < 0.9995f)
+            {
+                double th = Math.Acos(d), sn = Math.Sin(th);
+                ka = (float)(Math.Sin((1 - t) * th) / sn);
+                kb = (float)(Math.Sin(t * th) / sn);
+            }
+            kb *= s;
+            Quaternion q = new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb);
+            float n = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+            return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
         }
 
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
