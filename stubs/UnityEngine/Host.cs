@@ -109,7 +109,10 @@ namespace UnityEngine
         {
             MethodInfo m = Method(target.GetType(), method, args);
             if (m == null) return false;
-            try { m.Invoke(target, args); }
+            try
+            {
+                if (m.Invoke(target, args) is System.Collections.IEnumerator e && target is MonoBehaviour b) b.StartCoroutine(e);
+            }
             catch (TargetInvocationException e) { LogException(e.InnerException); }
             return true;
         }
@@ -326,8 +329,10 @@ namespace UnityEngine
                         waitUntil = time + secs;
                     else Command(line);
                 }
-                if (quit || (lines.IsCompleted && time >= waitUntil - 1e-6)) break;
+                if (quit) break;
+                bool end = lines.IsCompleted && lines.Count == 0 && time >= waitUntil - 1e-6;
                 Frame();
+                if (end) break;
                 n++;
                 int sleep = (int)(n * 1000 / 30 - clock.ElapsedMilliseconds);
                 if (sleep > 0) Thread.Sleep(sleep);

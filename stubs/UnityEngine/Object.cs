@@ -118,12 +118,18 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != null && t != typeof(object) && t != typeof(Component) && t != typeof(Behaviour)
                 && t != typeof(MonoBehaviour) && t != typeof(Transform); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.Attributes & (FieldAttributes.NotSerialized | FieldAttributes.InitOnly)) == 0) f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false))
+                    {
+                        object v = CopyValue(f.GetValue(from), map);
+                        if (v != Keep) f.SetValue(to, v);
+                    }
         }
+
+        static readonly object Keep = new object();
 
         static object CopyValue(object v, Dictionary<object, object> map)
         {
-            if (v == null || v is Delegate) return null;
+            if (v == null) return null;
             object m;
             if (map.TryGetValue(v, out m)) return m;
             Type t = v.GetType();
@@ -133,17 +139,25 @@ namespace UnityEngine
                 if (a.Rank != 1) return a.Clone();
                 Array n = Array.CreateInstance(t.GetElementType(), a.Length);
                 map[v] = n;
-                for (int i = 0; i < a.Length; i++) n.SetValue(CopyValue(a.GetValue(i), map), i);
+                for (int i = 0; i < a.Length; i++)
+                {
+                    object e = CopyValue(a.GetValue(i), map);
+                    n.SetValue(e == Keep ? a.GetValue(i) : e, i);
+                }
                 return n;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList n = (IList)Activator.CreateInstance(t);
                 map[v] = n;
-                foreach (object e in (IList)v) if (!(e is Delegate)) n.Add(CopyValue(e, map));
+                foreach (object e in (IList)v)
+                {
+                    object c = CopyValue(e, map);
+                    n.Add(c == Keep ? e : c);
+                }
                 return n;
             }
-            if (!t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == typeof(object).Assembly) return v;
+            if (v is Delegate || !t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == typeof(object).Assembly) return Keep;
             object o = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                 ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
             map[v] = o;
