@@ -13,7 +13,5 @@ namespace UnityEngine
 
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
     }
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
 
     [Flags]
     public enum RigidbodyConstraints
@@ -56,11 +56,6 @@ namespace UnityEngine
             return hitInfo.collider != null;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-
         // Each collider's bounds are grown by the radius, then the sphere's centre is cast as a ray;
         // colliders already overlapping the sphere are hit at distance 0, as the engine does.
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -81,6 +76,8 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             List<Collider> all = Colliders(~0);
+            Dictionary<Collider, Rigidbody> owner = new Dictionary<Collider, Rigidbody>();
+            foreach (Collider c in all) owner[c] = c.attachedRigidbody;
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             foreach (Rigidbody body in Host.Live<Rigidbody>())
             {
@@ -94,12 +91,12 @@ namespace UnityEngine
                 if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
                 if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
                 t.position += v * dt;
-                List<Collider> own = all.FindAll(c => c.attachedRigidbody == body);
+                List<Collider> own = all.FindAll(c => owner[c] == body);
                 foreach (Collider mine in own)
                 {
                     foreach (Collider other in all)
                     {
-                        if (other.attachedRigidbody == body) continue;
+                        if (owner[other] == body) continue;
                         Bounds a = mine.bounds, b = other.bounds;
                         Vector3 lo = a.max - b.min, hi = b.max - a.min;
                         float ox = Math.Min(lo.x, hi.x), oy = Math.Min(lo.y, hi.y), oz = Math.Min(lo.z, hi.z);

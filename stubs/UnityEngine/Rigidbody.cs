@@ -18,7 +18,6 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force: force += f / mass; break;
-                case ForceMode.Acceleration: force += f; break;
                 case ForceMode.Impulse: velocity += f / mass; break;
                 default: velocity += f; break;
             }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static Vector2 one { get { return new Vector2(1, 1); } }
 
         public float sqrMagnitude { get { return x * x + y * y; } }
-        public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
