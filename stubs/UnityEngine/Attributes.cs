@@ -6,5 +6,4 @@ namespace UnityEngine
     public partial class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     public partial class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     public partial class HideInInspector : Attribute { }
-    public partial class SerializeField : Attribute { }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }

@@ -7,9 +7,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow
+        None = 0, Return = 13, Escape = 27, Space = 32
     }
 
     public partial struct Touch
@@ -29,7 +27,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
         public static int touchCount { get { return list.Count; } }
         public static Touch GetTouch(int index) { return list[index]; }
-        public static Touch[] touches { get { return list.ToArray(); } }
 
         internal static void SetTouch(int finger, Vector2 position, TouchPhase phase)
         {

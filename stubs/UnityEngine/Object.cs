@@ -25,7 +25,7 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public override bool Equals(object o) { return o is Object b ? this == b : o == null && destroyed; }
+        public override bool Equals(object o) { return ReferenceEquals(this, o) || o == null && destroyed; }
         public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -48,7 +48,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Clone(original, null, Tuple.Create(position, rotation));

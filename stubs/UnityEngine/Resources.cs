@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public partial class Resources
     {
-        public static Object Load(string path) { return Load<Object>(path); }
         public static T Load<T>(string path) where T : Object
         {
             Object o;

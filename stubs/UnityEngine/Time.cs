@@ -8,6 +8,5 @@ namespace UnityEngine
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float time { get { return (float)Host.time; } }
         public static float timeSinceLevelLoad { get { return (float)(Host.time - Host.levelTime); } }
-        public static int frameCount { get { return Host.frames; } }
     }
 }

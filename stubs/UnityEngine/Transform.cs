@@ -86,9 +86,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return (object)p == null ? ls : Vector3.Scale(p.lossyScale, ls); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
 
@@ -106,12 +103,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 v) { return rotation * v; }
         public Vector3 InverseTransformDirection(Vector3 v) { return Quaternion.Inverse(rotation) * v; }
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            v = lr * Vector3.Scale(ls, v);
-            return (object)p == null ? v : p.TransformVector(v);
-        }
 
         public Vector3 InverseTransformVector(Vector3 v)
         {
