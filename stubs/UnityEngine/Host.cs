@@ -123,6 +123,12 @@ namespace UnityEngine
                 if (c is MonoBehaviour m && !m.destroyed && m.go.activeInHierarchy && !Send(m, method, arg)) Send(m, method);
         }
 
+        static void Safe(Action a)
+        {
+            try { a(); }
+            catch (Exception e) { LogException(e); }
+        }
+
         internal static void LogException(Exception e) { Out.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
 
         public static void Load(string name)
@@ -161,7 +167,7 @@ namespace UnityEngine
             {
                 var all = g.GetComponentsInChildren<Component>(true);
                 foreach (Component c in all) if (c is MonoBehaviour m && m.on && !m.destroyed) { m.on = false; Send(m, "OnDisable"); }
-                foreach (Component c in all) if (c is MonoBehaviour m && m.awoken && !m.destroyed) Send(m, "OnDestroy");
+                foreach (Component c in all) if (c is MonoBehaviour m && m.awoken && !m.destroyed) { m.awoken = false; Send(m, "OnDestroy"); }
                 if ((object)g.transform.p != null) g.transform.p.kids.Remove(g.transform);
                 foreach (Component c in all) Gone(c);
             }
@@ -170,7 +176,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour m)
                 {
                     if (m.on) { m.on = false; Send(m, "OnDisable"); }
-                    if (m.awoken) Send(m, "OnDestroy");
+                    if (m.awoken) { m.awoken = false; Send(m, "OnDestroy"); }
                 }
                 c.go.comps.Remove(c);
                 Gone(c);
@@ -190,7 +196,7 @@ namespace UnityEngine
         {
             frames++;
             time = frames / 30.0;
-            EventSystem.Process();
+            Safe(EventSystem.Process);
             StartPending();
             while ((fixedSteps + 1) * 0.02 <= time + 1e-9)
             {
@@ -198,7 +204,7 @@ namespace UnityEngine
                 inFixed = true;
                 try { Each("FixedUpdate"); }
                 finally { inFixed = false; }
-                Physics.Simulate(0.02f);
+                Safe(() => Physics.Simulate(0.02f));
             }
             StartPending();
             Each("Update");
@@ -208,7 +214,7 @@ namespace UnityEngine
                 if (!c.done && c.Ready()) c.Step();
             }
             routines.RemoveAll(c => c.done);
-            Camera.UpdateVisibility();
+            Safe(Camera.UpdateVisibility);
             Flush();
             foreach (AsyncOperation a in loading.ToArray()) if (a.allowSceneActivation) nextScene = a.scene;
             if (nextScene != null)
@@ -265,6 +271,12 @@ namespace UnityEngine
             string[] w = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0 || w[0].StartsWith("#")) return;
             string rest = line.Trim().Substring(w[0].Length).Trim();
+            string[] t = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            KeyCode k;
+            TouchPhase ph = 0;
+            int finger = 0;
+            float x = 0, y = 0;
+            bool ok = true;
             try
             {
                 switch (w[0])
@@ -279,14 +291,14 @@ namespace UnityEngine
                         if (w.Length < 2 || !UICommands.Type(w[1], w.Length > 2 ? w[2] : "")) Out.WriteLine("type: no " + rest);
                         break;
                     case "key":
-                        Input.keys.Add((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                        if (ok = Enum.TryParse(rest, true, out k)) Input.keys.Add(k);
                         break;
                     case "touch":
-                        string[] t = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                        Input.SetTouch(int.Parse(t[0]), new Vector2(F(t[1]), F(t[2])), (TouchPhase)Enum.Parse(typeof(TouchPhase), t[3], true));
+                        ok = t.Length == 4 && int.TryParse(t[0], out finger) && F(t[1], out x) && F(t[2], out y) && Enum.TryParse(t[3], true, out ph);
+                        if (ok) Input.SetTouch(finger, new Vector2(x, y), ph);
                         break;
                     case "wait":
-                        Run(F(rest));
+                        if (ok = F(rest, out x)) Run(x);
                         break;
                     case "quit":
                         quit = true;
@@ -296,13 +308,14 @@ namespace UnityEngine
                         break;
                 }
             }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
-            {
-                Out.WriteLine("bad command: " + line.Trim());
-            }
+            catch (Exception e) { LogException(e); }
+            if (!ok) Out.WriteLine("bad command: " + line.Trim());
         }
 
-        static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+        static bool F(string s, out float v)
+        {
+            return float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v);
+        }
 
         public static void Interactive(string sceneName)
         {
@@ -325,8 +338,7 @@ namespace UnityEngine
                 {
                     string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     float secs;
-                    if (w.Length == 2 && w[0] == "wait" && float.TryParse(w[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out secs))
-                        waitUntil = time + secs;
+                    if (w.Length == 2 && w[0] == "wait" && F(w[1], out secs)) waitUntil = time + secs;
                     else Command(line);
                 }
                 if (quit) break;
