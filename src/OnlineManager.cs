@@ -46,6 +46,7 @@ public class OnlineManager : MonoBehaviour
         {
             Instance = this;
             DontDestroyOnLoad(gameObject);
+            SaveData.Read();
         }
         else
         {
@@ -55,7 +56,10 @@ public class OnlineManager : MonoBehaviour
 
     void Start()
     {
-        SaveData.Read();
+        if (Instance != this)
+        {
+            return;
+        }
         audio_source_ambient.Play();
         PhotonNetwork.ConnectUsingSettings(Version);
     }
