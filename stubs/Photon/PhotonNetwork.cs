@@ -384,7 +384,9 @@ public partial class PhotonNetwork
                 break;
             case "r":
                 var rpc = new object[] { sender, ev[1], ev[2], ev[3] };
-                if (pending.Any(x => x[1].Equals(ev[1])) || !Deliver(rpc)) pending.Add(rpc);
+                if (Deliver(rpc) == 1) break;
+                pending.Add(rpc);
+                if (Find((int)ev[1]) != null) Debug.LogWarning("RPC " + ev[2] + " for view " + ev[1] + ": no [PunRPC] method there yet");
                 break;
             case "s":
                 PhotonView v = Find((int)ev[1]);
@@ -440,10 +442,11 @@ public partial class PhotonNetwork
         return null;
     }
 
-    static bool Deliver(object[] rpc)
+    static int Deliver(object[] rpc)
     {
         PhotonView v = Find((int)rpc[1]);
-        return v != null && Call(v, (string)rpc[2], (object[])rpc[3], (PhotonPlayer)rpc[0]);
+        if (v == null) return 0;
+        return Call(v, (string)rpc[2], (object[])rpc[3], (PhotonPlayer)rpc[0]) ? 1 : 2;
     }
 
     static void Retry()
@@ -455,11 +458,10 @@ public partial class PhotonNetwork
         foreach (object[] rpc in list)
         {
             if (room == null) return;
-            if (blocked.Contains((int)rpc[1]) || !Deliver(rpc))
-            {
-                blocked.Add((int)rpc[1]);
-                pending.Add(rpc);
-            }
+            int done = blocked.Contains((int)rpc[1]) ? 0 : Deliver(rpc);
+            if (done == 1) continue;
+            if (done == 0) blocked.Add((int)rpc[1]);
+            pending.Add(rpc);
         }
     }
 
