@@ -89,8 +89,8 @@ public class Lobby : Photon.MonoBehaviour
     }
 
 	void Update(){
-		// Runs every frame when full, so load_scene_RPC may fire more than once.
-		if (PhotonNetwork.player.IsMasterClient && players.Length >= PlayersCount) {
+		// Fires once when full: load_scene_RPC closes the room.
+		if (PhotonNetwork.player.IsMasterClient && players.Length >= PlayersCount && PhotonNetwork.room.IsOpen) {
 			load_scene_RPC();
 		}
 	}
