@@ -60,6 +60,33 @@ public static class Harness
         Until(() => SceneManagerName() == "menu" && PhotonNetwork.insideLobby, 20, "menu with lobby");
     }
 
+    /// <summary>A started round in this process: the hunter alone with a bot (menu Create, CreateRoom, lobby Play).</summary>
+    public static void StartRound(string lang = "en")
+    {
+        Start(lang);
+        ToMenu();
+        Do("click Create", "click CreateRoom");
+        Until(() => SceneManagerName() == "lobby", 20, "lobby");
+        Host.Frame();
+        Do("click Play");
+        Until(() => GameManager.Instance != null && GameManager.Instance.GameStarted, 30, "round started");
+    }
+
+    /// <summary>A started round where this process is a victim; the returned second player made the room and hunts.</summary>
+    public static Player2 StartRoundAsVictim(string lang = "en")
+    {
+        Start(lang);
+        Player2 hunter = new Player2("Hunter2");
+        hunter.Send("wait 3");
+        hunter.Send("click Create");
+        hunter.Send("click CreateRoom");
+        ToMenu();
+        hunter.Expect("GA: lobby custom");
+        Do("click Connect", "type ConnectName Hunter2's game", "click Join");
+        Until(() => { Thread.Sleep(30); return GameManager.Instance != null && GameManager.Instance.GameStarted; }, 30, "round started");
+        return hunter;
+    }
+
     public static string SceneManagerName() { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }
 }
 
@@ -91,10 +118,10 @@ public sealed class Player2 : IDisposable
 
     public string Output { get { lock (lines) return string.Join("\n", lines); } }
 
-    /// <summary>Runs this process's frames until the child printed the text.</summary>
+    /// <summary>Runs this process's frames, paced near real time, until the child printed the text.</summary>
     public void Expect(string text, float seconds = 30)
     {
-        Harness.Until(() => Output.Contains(text), seconds, "player 2 printing '" + text + "'; its output:\n" + Output + "\n");
+        Harness.Until(() => { Thread.Sleep(30); return Output.Contains(text); }, seconds, "player 2 printing '" + text + "'; its output:\n" + Output + "\n");
     }
 
     public void Dispose()
