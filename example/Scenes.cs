@@ -20,6 +20,7 @@ public static partial class Scenes
         Go("Preloader").AddComponent<Preloader>();
         OnlineManager om = Go("OnlineManager").AddComponent<OnlineManager>();
         om.audio_source_ambient = Src("AmbientAudio", om.transform);
+        om.audio_source_ambient.loop = true;
         om.audio_source_button = Src("ButtonAudio", om.transform);
         Go("PhotonConnection").AddComponent<PhotonConnection>();
         Go("GAManager").AddComponent<GAManager>();

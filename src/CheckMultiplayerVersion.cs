@@ -60,9 +60,7 @@ public class CheckMultiplayerVersion : MonoBehaviour
         {
             ParseJson(www.text);
             Debug.Log(version);
-            // float.Parse uses the current culture, so "1.0" may fail to parse where the decimal
-            // separator is a comma.
-            if (float.Parse(version) > float.Parse(OnlineManager.Instance.Version))
+            if (float.Parse(version, System.Globalization.CultureInfo.InvariantCulture) > float.Parse(OnlineManager.Instance.Version, System.Globalization.CultureInfo.InvariantCulture))
             {
                 wait_text.SetActive(false);
                 update_text.SetActive(true);

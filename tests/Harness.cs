@@ -25,6 +25,10 @@ public static class Harness
         }
         PhotonNetwork.ResetForTests();
         Host.Reset();
+        SaveData.player_name = "";
+        SaveData.rank = 1;
+        SaveData.rank_points = SaveData.slender_wins = SaveData.student_wins = SaveData.dolls = SaveData.victims = 0;
+        SaveData.notification_accept = false;
         Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
         Environment.SetEnvironmentVariable("PLAYERPREFS", Prefs);
         Environment.SetEnvironmentVariable("LANG", lang);

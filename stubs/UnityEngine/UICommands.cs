@@ -12,7 +12,7 @@ namespace UnityEngine
         public static string Screen()
         {
             StringBuilder lines = new StringBuilder();
-            foreach (MonoBehaviour m in Ordered<MonoBehaviour>())
+            foreach (Behaviour m in Ordered<Behaviour>())
             {
                 if (!On(m))
                     continue;
@@ -27,6 +27,8 @@ namespace UnityEngine
                     lines.AppendLine("button " + n + Locked(m));
                 else if (m is Image && (((Image)m).fillAmount < 1 || ((Image)m).type == Image.Type.Filled))
                     lines.AppendLine("image " + n + ": " + ((Image)m).fillAmount.ToString("F2", CultureInfo.InvariantCulture));
+                else if (m is Animator && m.transform is RectTransform && ((Animator)m).trueBools.Count > 0)
+                    lines.AppendLine("animator " + n + ": " + string.Join(" ", ((Animator)m).trueBools));
             }
             return lines.ToString();
         }
