@@ -59,13 +59,13 @@ public class SaveData : MonoBehaviour {
     }
 
     /// <summary>
-    /// Ranks up as often as the points allow. Example: rank 1 (threshold 100), 80 points + 150
-    /// gives 230 - 100 = 130 at rank 2, then 130 - 110 = 20 at rank 3.
+    /// One rank at most per call. Example: rank 1 (threshold 100), 80 points + 150 gives 230 - 100
+    /// = 130 at rank 2, still above the new 110.
     /// </summary>
     public static void WinSession(int earn_rank_points, bool slender = true)
     {
         rank_points += earn_rank_points;
-        while (rank_points >= GetRankUp())
+        if (rank_points >= GetRankUp())
         {
             // GetRankUp is read before rank++, so the old threshold is subtracted.
             rank_points -= GetRankUp();

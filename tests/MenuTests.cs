@@ -176,16 +176,16 @@ public class MenuTests
     }
 
     [Fact]
-    public void WinSessionRanksUpPastEveryThresholdReachedAndSaves()
+    public void WinSessionRanksUpOnceAWinAndSaves()
     {
         Harness.Start();
         SaveData.SetRank(1, 80);
         Assert.Equal(100, SaveData.GetRankUp());
         SaveData.WinSession(150, false);
-        Assert.Equal(new[] { 3, 20, 120, 1, 0 }, new[] { SaveData.rank, SaveData.rank_points, SaveData.GetRankUp(), SaveData.student_wins, SaveData.slender_wins });
+        Assert.Equal(new[] { 2, 130, 110, 1, 0 }, new[] { SaveData.rank, SaveData.rank_points, SaveData.GetRankUp(), SaveData.student_wins, SaveData.slender_wins });
         SaveData.WinSession(100);
-        Assert.Equal(new[] { 4, 0, 1 }, new[] { SaveData.rank, SaveData.rank_points, SaveData.slender_wins });
-        Assert.Contains("\"rank\": 4", File.ReadAllText(Harness.Prefs));
+        Assert.Equal(new[] { 3, 120, 1 }, new[] { SaveData.rank, SaveData.rank_points, SaveData.slender_wins });
+        Assert.Contains("\"rank\": 3", File.ReadAllText(Harness.Prefs));
     }
 
     [Fact]
