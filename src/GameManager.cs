@@ -232,11 +232,13 @@ public class GameManager : Photon.MonoBehaviour
 
     public void Victory()
     {
+        if (GameEnd)
+            return;
         Player.Instance.JumpAS.clip = EndGameClip;
         Player.Instance.JumpAS.Play();
 
-        CanvasElements.Instance.VictoryScreen.GetComponentInChildren<Text>().text = text_out();
         CanvasElements.Instance.VictoryScreen.SetActive(true);
+        CanvasElements.Instance.VictoryScreen.GetComponentInChildren<Text>().text = text_out();
         RankUp();
         GameEnd = true;
         GAManager.instance.CompleteLevel(SceneManager.GetActiveScene().name);
@@ -244,11 +246,13 @@ public class GameManager : Photon.MonoBehaviour
 
     public void Lose()
     {
+        if (GameEnd)
+            return;
         Player.Instance.JumpAS.clip = EndGameClip;
         Player.Instance.JumpAS.Play();
 
-        CanvasElements.Instance.LoseScreen.GetComponentInChildren<Text>().text = text_out();
         CanvasElements.Instance.LoseScreen.SetActive(true);
+        CanvasElements.Instance.LoseScreen.GetComponentInChildren<Text>().text = text_out();
         GameEnd = true;
         GAManager.instance.CompleteLevel(SceneManager.GetActiveScene().name);
     }
@@ -388,9 +392,12 @@ public class GameManager : Photon.MonoBehaviour
         }
     }
 
-    public void OnPhotonPlayerDisconnected()
+    /// <summary>
+    /// This client lost its connection: back to the menu.
+    /// </summary>
+    public void OnDisconnectedFromPhoton()
     {
-        if (!PlayerIsHunter)
+        if (!PlayerIsHunter && phantom.victim_detection != null)
         {
             Hunter.ClearVictim(phantom.victim_detection.av);
         }

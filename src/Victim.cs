@@ -71,10 +71,10 @@ public class Victim : Photon.MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A disconnect while alive counts as a lethal hit on the local player, ending the round for
-	/// this victim.
+	/// This client's own disconnection while alive counts as a lethal hit on the local player,
+	/// ending the round for this victim.
 	/// </summary>
-	public void OnPhotonPlayerDisconnected () {
+	public void OnDisconnectedFromPhoton () {
 		if (GameManager.Instance.GameEnd || GameManager.Instance.PlayerIsHunter || !GameManager.Instance.GameStarted || !photonView.isMine || Dead) {
 			return;
 		}

@@ -69,6 +69,12 @@ public static class Harness
     {
         Start(lang);
         ToMenu();
+        PlayAlone();
+    }
+
+    /// <summary>From the menu: Create, CreateRoom, then Play in the lobby, until the round started.</summary>
+    public static void PlayAlone()
+    {
         Do("click Create", "click CreateRoom");
         Until(() => SceneManagerName() == "lobby", 20, "lobby");
         Host.Frame();
