@@ -46,6 +46,7 @@ public static partial class Scenes
         CustromRoomsScreen rs = Ui("Rooms", c).AddComponent<CustromRoomsScreen>();
         Transform r = rs.transform;
         L("custom_rooms", rs);
+        L("custom_rooms", Btn("RoomsOpen", c, () => rs.gameObject.SetActive(true)));
         rs.Content = Ui("RoomList", r);
         L("refresh", Btn("Refresh", r, rs.Refresh));
         L("create_room", Btn("Create", r, rs.OpenInputScreen));

@@ -163,11 +163,11 @@ public class CustromRoomsScreen : MonoBehaviour
         if (canvas_group != null)
         {
             canvas_group.interactable = false;
-            // Wait is called before this object is disabled, which may stop its coroutine and
-            // leave the group locked.
-            Wait(2, () => {                
-                canvas_group.interactable = true;
-            });
+            // Run by the lasting OnlineManager: this object is disabled below, which stops its own
+            // coroutines; a refused create would leave the group locked.
+            OnlineManager.Instance.StartCoroutine(wait(2, () => {
+                if (canvas_group != null) canvas_group.interactable = true;
+            }));
         }
         InputScreen.gameObject.SetActive(false);
         gameObject.SetActive(false);

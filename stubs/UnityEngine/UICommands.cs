@@ -35,9 +35,14 @@ namespace UnityEngine
 
         public static bool Click(string name)
         {
+            int h = name.LastIndexOf('#'), n;
+            if (h <= 0 || !int.TryParse(name.Substring(h + 1), out n))
+                n = 1;
+            else
+                name = name.Substring(0, h);
             foreach (MonoBehaviour m in Ordered<MonoBehaviour>())
             {
-                if ((m is Button || m is Toggle) && m.gameObject.name == name && On(m) && Locked(m) == "")
+                if ((m is Button || m is Toggle) && m.gameObject.name == name && On(m) && Locked(m) == "" && --n == 0)
                 {
                     if (m is Button)
                         ((Button)m).onClick.Invoke();
