@@ -126,6 +126,14 @@ public class EndTests
             Assert.DoesNotContain("You lose", s);
             Assert.False(Gm.Victim.Dead);
             Assert.Equal(new[] { 1, 50 }, new[] { SaveData.student_wins, SaveData.rank_points });
+            hunter.Send("wait 3");
+            hunter.Send("click Create");
+            hunter.Send("click CreateRoom");
+            Harness.Do("click ExitWin");
+            Harness.ToMenu();
+            Slow(() => { Harness.Do("click Refresh"); return Harness.Screen().Contains("text RoomRowName: Hunter2's game"); }, "room listed");
+            Harness.Do("click Room(Clone)");
+            Slow(() => Gm != null && Gm.GameStarted, "second round");
             PhotonNetwork.Disconnect();
             Harness.Until(() => Harness.SceneManagerName() == "menu", 5, "menu");
         }
