@@ -211,9 +211,8 @@ public class HeadBobbing : MonoBehaviour
         var current = _transform.localEulerAngles.z;
         if (current > 180) current = current - 360;
         float target = Mathf.Lerp(current, 0, 0.2f);
-        // Snaps to zero once small so the lerp does not creep forever; a negative roll passes this
-        // test at once and snaps straight to zero.
-        if (target < 0.1f) target = 0;
+        // Snaps to zero once small so the lerp does not creep forever.
+        if (Mathf.Abs(target) < 0.1f) target = 0;
         _transform.localEulerAngles = new Vector3(0, 0, target);
     }
 

@@ -24,14 +24,14 @@ public class HunterAnimation : MonoBehaviour
             float angle = phantom.AnimAngle * Mathf.Rad2Deg;
             // Shifts AnimAngle by 90 degrees so 0 means moving forward.
             angle -= 90;
-            // Wraps by 180, not 360, so e.g. 200 becomes 20 and reads as forward.
+            // Wraps into -180 to 180, so e.g. -200 becomes 160 and reads as backward.
             if (angle > 180)
             {
-                angle -= 180;
+                angle -= 360;
             }
             if (angle < -180)
             {
-                angle += 180;
+                angle += 360;
             }
             walk = true;
             // Within 45 degrees of forward is walking, beyond 135 walking back, otherwise strafing

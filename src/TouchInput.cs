@@ -76,7 +76,7 @@ public class TouchInput: MonoBehaviour
         {
             move_actual = new TouchStick();
             if (Input.touchCount > 0)
-                move_actual.ID = Input.GetTouch(ind).fingerId;
+                move_actual.ID = ind;
         }
     }
 

@@ -72,11 +72,11 @@ public class VictimAnimation : MonoBehaviour
         a -= 90;
         if (a > 180)
         {
-            a -= 180;
+            a -= 360;
         }
         if (a < -180)
         {
-            a += 180;
+            a += 360;
         }
         if (crouch)
         {

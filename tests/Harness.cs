@@ -93,7 +93,7 @@ public static class Harness
         ToMenu();
         hunter.Expect("GA: lobby custom");
         Do("click Connect", "type ConnectName Hunter2's game", "click Join");
-        Until(() => { Thread.Sleep(30); return GameManager.Instance != null && GameManager.Instance.GameStarted; }, 30, "round started");
+        Until(() => { Thread.Sleep(30); return GameManager.Instance != null && GameManager.Instance.GameStarted && GameManager.Instance.Hunter.Anim != null; }, 30, "round started, hunter seen");
         return hunter;
     }
 
