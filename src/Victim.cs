@@ -90,8 +90,10 @@ public class Victim : Photon.MonoBehaviour {
 			// HP is sent truncated to an int, so remote copies lag the local value by up to one
 			// point.
 			stream.SendNext ((int)Player.Instance.Hp);
+			stream.SendNext (Regen);
         } else {
             HP = (int)stream.ReceiveNext ();
+            Regen = (bool)stream.ReceiveNext ();
         }
     }
 

@@ -24,15 +24,10 @@ public class VictimDetection : Detection
     void Update()
     {
 
-        // No phantom, a finished game or a regenerating victim removes the marker every frame.
-        if (phantom == null|| GameManager.Instance.GameEnd || phantom.victim.Regen)
+        // No phantom, a finished game, a dead or a regenerating victim removes the marker every frame.
+        if (phantom == null|| GameManager.Instance.GameEnd || phantom.victim.Regen || phantom.victim.Dead)
         {
             DeleteCircle();
-            return;
-        }
-        // For a dead victim the marker is left exactly as it is.
-        if (phantom.victim.Dead)
-        {
             return;
         }
 
