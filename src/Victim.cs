@@ -120,14 +120,13 @@ public class Victim : Photon.MonoBehaviour {
 			if (curse != null) {
 				StopCoroutine (curse);
 			}
-			curse = curse_effect ();
+			curse = curse_effect (curse != null);
 			StartCoroutine (curse);
 		}
 	}
 
 	/// <summary>
-	/// Speed before the curse, restored when it ends; a restarted curse overwrites it with the
-	/// already reduced speed.
+	/// Speed before the curse, restored when it ends; a curse landing on a running one keeps it.
 	/// </summary>
 	float speed;
 
@@ -135,20 +134,20 @@ public class Victim : Photon.MonoBehaviour {
 	/// Curse freezes movement for 2 seconds, then ramps speed back linearly over 6, while the
 	/// overlay alpha fades from 1 to 0 across all 8 seconds.
 	/// </summary>
-	System.Collections.IEnumerator curse_effect () {
+	System.Collections.IEnumerator curse_effect (bool again) {
 		Image curse_screen = CanvasElements.Instance.CurseScreen;
 		Color c = curse_screen.color;
 		float max_time = 6;
 
 		if (!phantom.bot) {
-			speed = Player.Instance.Controller.WalkSpeed;
+			speed = again ? speed : Player.Instance.Controller.WalkSpeed;
 			Player.Instance.Controller.WalkSpeed = 0;
 			c.a = 1;
 			curse_screen.color = c;
 			curse_screen.enabled = true;
 		}
 		else {
-			speed = phantom.bot_victim.speed;
+			speed = again ? speed : phantom.bot_victim.speed;
 			phantom.bot_victim.speed = 0;
 		}
 
@@ -186,6 +185,7 @@ public class Victim : Photon.MonoBehaviour {
 		else {
 			phantom.bot_victim.speed = speed;
 		}
+		curse = null;
 	}
 
 	[PunRPC]
