@@ -29,8 +29,6 @@ public class ChestDetection : Detection
         if (predicate())
         {
             Init();
-            // A lock already in view when the chest appears got OnBecameVisible before Init.
-            tracking = GetComponent<Renderer>().isVisible;
             button = circle.GetComponent<OpenChest>();
             button.chest = this;
         }

@@ -11,7 +11,7 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000;
         public Color backgroundColor;
-        internal static HashSet<Renderer> seen = new HashSet<Renderer>();
+        static HashSet<Renderer> seen = new HashSet<Renderer>();
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 

@@ -214,6 +214,7 @@ namespace UnityEngine
                 if (!c.done && c.Ready()) c.Step();
             }
             routines.RemoveAll(c => c.done);
+            StartPending();
             Safe(Camera.UpdateVisibility);
             Flush();
             foreach (AsyncOperation a in loading.ToArray()) if (a.allowSceneActivation) nextScene = a.scene;

@@ -6,8 +6,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
 
-        public bool isVisible { get { return Camera.seen.Contains(this); } }
-
         public Bounds bounds { get { return Collider.Box(transform, Vector3.zero, Vector3.one); } }
     }
 
