@@ -210,4 +210,61 @@ public class HunterTests
         Harness.Do("wait 1.5");
         Assert.Contains("Victory!", Harness.Screen());
     }
+
+    [Fact]
+    public void TheNearerVictimIsTargetAndClearingDropsOnlyTheTarget()
+    {
+        BotVictim bot = Round(-20);
+        AttackVictim near = Marker(bot);
+        AttackVictim far = Object.Instantiate(near.gameObject).GetComponent<AttackVictim>();
+        far.victim_detection = new GameObject("far").AddComponent<VictimDetection>();
+        far.victim_detection.transform.position = new Vector3(0, 2.2f, 10);
+        H.CheckVictim(far);
+        H.ClearVictim(far);
+        Assert.Same(near, H.AttackVictim);
+        far.victim_detection.transform.position = new Vector3(0, 2.2f, -25);
+        H.CheckVictim(far);
+        Assert.Same(far, H.AttackVictim);
+        Assert.Equal(H.Target, near.image.color);
+        Harness.Do("wait 0.1");
+        Assert.Same(far, H.AttackVictim);
+        Assert.Equal(H.AttackTarget, far.image.color);
+        H.ClearVictim(far);
+        Assert.Null(H.AttackVictim);
+        Assert.Equal(H.Target, far.image.color);
+        Assert.Equal(1f, far.transform.localScale.x);
+        Harness.Do("wait 0.1");
+        Assert.Same(near, H.AttackVictim);
+    }
+
+    [Fact]
+    public void HunterBuffsTakenAgainRestartWithoutStackingAndOffRestores()
+    {
+        Round(-8);
+        BuffContainer bc = Object.FindObjectOfType<BuffContainer>();
+        MoveController mc = Player.Instance.Controller;
+        float walk = mc.WalkSpeed;
+        foreach (BuffList k in new[] { BuffList.Rage, BuffList.Invise, BuffList.RangeAttack, BuffList.Bloodlust })
+        {
+            bc.Activate(k);
+            bc.Activate(k);
+        }
+        Assert.Equal(2, H.AttackSpeed);
+        Assert.Equal(walk * 0.7f, mc.WalkSpeed, 3);
+        Assert.True(mc.Running && H.SenseRootAttack);
+        Assert.Single(H.OnAttack.GetInvocationList());
+        Assert.Single(H.OnCurseAttack.GetInvocationList());
+        Harness.Do("click Attack", "wait 0.1");
+        Assert.Equal(walk, mc.WalkSpeed);
+        Assert.Null(H.OnAttack);
+        Harness.Do("wait 20");
+        bc.Activate(BuffList.Rage);
+        Harness.Do("wait 20");
+        Assert.False(mc.Running || H.SenseRootAttack);
+        Assert.Null(H.OnCurseAttack);
+        Assert.Equal(2, H.AttackSpeed);
+        Harness.Do("wait 10.2");
+        Assert.Equal(1, H.AttackSpeed);
+        Assert.Equal(Hud.AttackIcons.Normal, Hud.AttackIcons.Image.sprite);
+    }
 }
