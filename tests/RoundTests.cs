@@ -110,6 +110,27 @@ public class RoundTests
     }
 
     [Fact]
+    public void SprintRunsSixSecondsThenCoolsDownOverFifteen()
+    {
+        Harness.StartRound();
+        CanvasElements ui = CanvasElements.Instance;
+        ui.Sprint();
+        Host.Run(5.5f);
+        Assert.True(Mc.Running);
+        ui.Sprint();
+        Host.Run(1);
+        Assert.False(Mc.Running);
+        Host.Run(7);
+        Assert.InRange(ui.SprintCD.fillAmount, 0.4f, 0.6f);
+        ui.Sprint();
+        Assert.False(Mc.Running);
+        Host.Run(8);
+        Assert.Equal(1, ui.SprintCD.fillAmount);
+        ui.Sprint();
+        Assert.True(Mc.Running);
+    }
+
+    [Fact]
     public void SpeedRules()
     {
         Harness.StartRound();
