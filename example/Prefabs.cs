@@ -94,6 +94,7 @@ public static class Prefabs
         oc.ChestIcon = Img("ChestIcon", mk.transform);
         oc.Arrow = Img("Arrow", mk.transform);
         mk.GetComponent<Button>().onClick.AddPersistentListener(oc, "Action");
+        mk.GetComponent<Button>().targetGraphic = oc.ChestIcon;
         CircleAnimation ca = mk.AddComponent<CircleAnimation>();
         ca.image = oc.ChestIcon;
         ca.white = Spr("white");
@@ -221,7 +222,10 @@ public static class Prefabs
         pv.VoiceAS = Src("as_voice", t);
         pv.Pain = new[] { Clip("pain1"), Clip("pain2") };
         p.Voice = pv;
-        HpMeter hm = Src("as_heart", t).gameObject.AddComponent<HpMeter>();
+        AudioSource heart = Src("as_heart", t);
+        heart.clip = Clip("heartbeat");
+        heart.loop = heart.playOnAwake = true;
+        HpMeter hm = heart.gameObject.AddComponent<HpMeter>();
         hm.Pitch = new Vector2(1, 1.6f);
         return g;
     }

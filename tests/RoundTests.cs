@@ -71,7 +71,7 @@ public class RoundTests
             Vector3 start = Pos;
             Transform bob = Pl.GetComponentInChildren<HeadBobbing>().transform;
             float yaw = Mc.rotationX, bobY = 0, y = 0;
-            Harness.Do("touch 0 120 120 Began", "wait 0.1", "touch 0 120 250 Moved", "wait 0.5");
+            Harness.Do("touch 0 120 120 Began", "touch 0 120 250 Moved", "wait 0.5");
             for (int i = 0; i < 15; i++) { Host.Frame(); bobY = Math.Max(bobY, bob.localPosition.y); }
             Assert.InRange((Pos - start).magnitude, 4, 6);
             Assert.True(bobY > 0.05f);
@@ -97,6 +97,7 @@ public class RoundTests
             Pl.Damage(50);
             Harness.Do("wait 3");
             Assert.InRange(heart.volume, 0.45f, 0.6f);
+            Assert.True(heart.isPlaying);
 
             foreach (string c in new[] { "click Rules", "touch 0 120 120 Began", "wait 0.2", "touch 0 120 250 Moved" }) hunter.Send(c);
             Hunter h = GameManager.Instance.Hunter;
@@ -106,6 +107,10 @@ public class RoundTests
             Slow(() => h.Phantom.AnimAngle < -2, "hunter turning back-left");
             Host.Frame();
             Assert.True(h.Anim.anim.GetBool("Walking back"));
+            Rustling bush = Host.Live<Rustling>().OrderBy(b => (b.transform.position - Pos).sqrMagnitude).Last();
+            h.Anim.transform.position = bush.transform.position;
+            Host.Frame();
+            Assert.True(bush.source.isPlaying);
         }
     }
 

@@ -91,6 +91,9 @@ public class VictimTests
             Assert.Equal(ahead, Harness.Screen().Split(Marker).Length - 1);
             ChestDetection far = Face(25);
             Assert.False(far.button.ChestIcon.enabled);
+            for (int i = 1; i <= 5; i++) Harness.Do("click ChestMarker(Clone)#" + i);
+            Host.Frame();
+            Assert.False(far.source.isPlaying);
             Assert.Equal(far.color, far.button.Arrow.color);
             Face(10);
             Assert.True(far.button.ChestIcon.enabled);

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's audio (no engine here, no sound output): silent clips of a length, and sources that count as playing until the clip's time is over.
+// Stand-in for the Unity engine's audio (no engine here, no sound output): silent clips of a length, and sources that count as playing until the clip's time is over
+// (one set to play on awake starts when its object first wakes active).
 namespace UnityEngine
 {
     public partial class AudioClip : Object
@@ -16,7 +17,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public float pitch = 1;
-        public bool loop;
+        public bool loop, playOnAwake;
+        [System.NonSerialized] internal bool awoken;
         float started = -1;
 
         public bool isPlaying

@@ -55,8 +55,18 @@ namespace UnityEngine
         internal static void Refresh(GameObject g)
         {
             if (hold > 0 || g.template) return;
-            foreach (Component c in g.comps.ToArray()) if (c is MonoBehaviour m) Refresh(m);
+            foreach (Component c in g.comps.ToArray()) Refresh(c);
             foreach (Transform k in g.transform.kids.ToArray()) Refresh(k.go);
+        }
+
+        internal static void Refresh(Component c)
+        {
+            if (c is MonoBehaviour m) Refresh(m);
+            else if (c is AudioSource a && hold == 0 && !a.go.template && a.playOnAwake && !a.awoken && a.enabled && a.go.activeInHierarchy)
+            {
+                a.awoken = true;
+                a.Play();
+            }
         }
 
         internal static void Refresh(MonoBehaviour b)
@@ -146,7 +156,7 @@ namespace UnityEngine
             hold++;
             try { scenes[name](); }
             finally { hold--; }
-            foreach (Component c in comps.ToArray()) if (c is MonoBehaviour m) Refresh(m);
+            foreach (Component c in comps.ToArray()) Refresh(c);
             Flush();
         }
 

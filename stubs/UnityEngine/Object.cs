@@ -79,7 +79,7 @@ namespace UnityEngine
             }
             finally { Host.hold--; }
             for (int i = 1; i < pairs.Count; i += 2)
-                if (pairs[i] is MonoBehaviour m) Host.Refresh(m);
+                Host.Refresh(pairs[i]);
             return (Object)map[original];
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics (no engine here): bodies integrated in fixed steps,
-// pushed out of solid colliders along the axis of least overlap, trigger enter messages, and
-// ray and sphere casts, all against the colliders' axis-aligned bounds.
+// pushed out of solid colliders along the axis of least overlap (kinematic bodies are only moved by
+// their transforms), trigger enter messages, and ray and sphere casts, all against the colliders'
+// axis-aligned bounds.
 using System;
 using System.Collections.Generic;
 
@@ -81,7 +82,7 @@ namespace UnityEngine
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             foreach (Rigidbody body in Host.Live<Rigidbody>())
             {
-                if (body.isKinematic || !body.gameObject.activeInHierarchy) continue;
+                if (!body.gameObject.activeInHierarchy) continue;
                 Transform t = body.transform;
                 Vector3 v = body.velocity + body.force * dt;
                 body.force = Vector3.zero;
@@ -90,7 +91,7 @@ namespace UnityEngine
                 if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
                 if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
                 if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-                t.position += v * dt;
+                if (!body.isKinematic) t.position += v * dt;
                 List<Collider> own = all.FindAll(c => owner[c] == body);
                 foreach (Collider mine in own)
                 {
@@ -106,6 +107,7 @@ namespace UnityEngine
                             if (other.isTrigger) now.Add((mine, other));
                             continue;
                         }
+                        if (body.isKinematic) continue;
                         Vector3 push;
                         if (ox <= oy && ox <= oz) push = new Vector3(lo.x < hi.x ? -ox : ox, 0, 0);
                         else if (oy <= oz) push = new Vector3(0, lo.y < hi.y ? -oy : oy, 0);
@@ -116,7 +118,7 @@ namespace UnityEngine
                         if (push.z * v.z < 0) v.z = 0;
                     }
                 }
-                body.velocity = v;
+                if (!body.isKinematic) body.velocity = v;
             }
             foreach (var pair in now)
             {

@@ -75,6 +75,8 @@ namespace UnityEngine
 
         static string Locked(Component c)
         {
+            if (c is Button && ((Button)c).targetGraphic != null && !On(((Button)c).targetGraphic))
+                return " (graphic off)";
             for (Transform t = c.transform; t != null; t = t.parent)
             {
                 CanvasGroup g = t.GetComponent<CanvasGroup>();

@@ -6,6 +6,7 @@ namespace UnityEngine.UI
     public partial class Button : MonoBehaviour
     {
         public UnityEvent onClick = new UnityEvent();
+        public Graphic targetGraphic;
     }
 
     public partial class Toggle : MonoBehaviour
