@@ -24,7 +24,7 @@ public class RootPlayer : MonoBehaviour
         }
         else
         {
-            mes = "You've gained <color=#ff6400ff>root</color>";
+            mes = "<color=#ff6400ff>The victim is cursed</color>";
         }
         CanvasElements.Instance.PickUpMessage.Show(mes);
         cap.enabled = true;
@@ -46,14 +46,16 @@ public class RootPlayer : MonoBehaviour
 
     IEnumerator animation_fade()
     { 
-        // Shrinks by 5% per frame down to a scale of 0.1, about 45 frames from 1.
-        while(transform.localScale.x > 0.1f)
+        // Shrinks by 5% per frame down to a scale of 0.1, about 45 frames from 1; a root taken
+        // again meanwhile stops the fade and leaves the marker as Filter set it.
+        while(transform.localScale.x > 0.1f && !GameManager.Instance.Hunter.SenseRootAttack)
         { 
             transform.localScale *= 0.95f;
             yield return null;
         }
         fade = null;
-        transform.gameObject.SetActive(false);
+        if(!GameManager.Instance.Hunter.SenseRootAttack)
+            transform.gameObject.SetActive(false);
     }
 
     IEnumerator animation_click()

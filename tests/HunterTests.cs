@@ -164,6 +164,7 @@ public class HunterTests
         Assert.True(H.SenseRootAttack);
         Harness.Do("click Root0", "wait 0.1");
         Assert.False(H.SenseRootAttack);
+        Assert.Contains("The victim is cursed", Harness.Screen());
         Assert.Equal(0, bot.speed);
         Harness.Do("wait 12");
         Assert.False(mc.Running);
@@ -252,6 +253,8 @@ public class HunterTests
         Assert.Equal(2, H.AttackSpeed);
         Assert.Equal(walk * 0.7f, mc.WalkSpeed, 3);
         Assert.True(mc.Running && H.SenseRootAttack);
+        Harness.Do("wait 2.5");
+        Assert.Contains("button Root0", Harness.Screen());
         Assert.Single(H.OnAttack.GetInvocationList());
         Assert.Single(H.OnCurseAttack.GetInvocationList());
         Harness.Do("click Attack", "wait 0.1");
