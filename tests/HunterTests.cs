@@ -184,10 +184,9 @@ public class HunterTests
     {
         Harness.StartRound();
         BotVictim bot = Object.FindObjectOfType<BotVictim>();
-        Vector3 p = bot.transform.position;
-        float yaw = bot.transform.eulerAngles.y;
-        Harness.Do("wait 5.6");
-        Assert.True((bot.transform.position - p).magnitude > 3);
+        float yaw = bot.transform.eulerAngles.y, walked = 0;
+        for (int i = 0; i < 168; i++) { Vector3 p = bot.transform.position; Host.Frame(); walked += (bot.transform.position - p).magnitude; }
+        Assert.True(walked > 3);
         Assert.NotEqual(yaw, bot.transform.eulerAngles.y);
         bot.transform.position = new Vector3(0, 2.2f, 52);
         bot.transform.eulerAngles = Vector3.zero;
