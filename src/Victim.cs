@@ -48,7 +48,7 @@ public class Victim : Photon.MonoBehaviour {
 	void Update () {
 		// Only the local, living, non-hunter victim's own object drains or regenerates health, and
 		// only mid-game.
-		if (GameManager.Instance.GameEnd || GameManager.Instance.PlayerIsHunter || !GameManager.Instance.GameStarted || !photonView.isMine || GameManager.Instance.Victim != this) {
+		if (GameManager.Instance.GameEnd || GameManager.Instance.PlayerIsHunter || !GameManager.Instance.GameStarted || !photonView.isMine || GameManager.Instance.Victim != this || Dead) {
 			return;
 		}
 		// Regeneration restores at twice the drain rate: 1.2 HP per second against 0.6, so a full

@@ -38,6 +38,14 @@ public class VictimTests
 
     static BuffContainer Buffs { get { return Object.FindObjectOfType<BuffContainer>(); } }
 
+    class HitCount : MonoBehaviour
+    {
+        public int count;
+
+        [PunRPC]
+        public void GetHit(float damage, PhotonPlayer player) { count++; }
+    }
+
     [Fact]
     public void HealthDrainsOrRegeneratesAndAtZeroTheVictimDiesAndLoses()
     {
@@ -54,8 +62,10 @@ public class VictimTests
             Host.Run(5);
             Assert.InRange(me.Hp, hp + 5.9f, hp + 6.1f);
             v.Regen = false;
+            HitCount hits = v.gameObject.AddComponent<HitCount>();
             me.Hp = 0.1f;
             Host.Run(0.5f);
+            Assert.Equal(1, hits.count);
             Assert.True(v.Dead && v.phantom.audio_source.isPlaying);
             Assert.Equal("death", v.phantom.audio_source.clip.name);
             Assert.DoesNotContain("You lose", Harness.Screen());
