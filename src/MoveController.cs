@@ -252,9 +252,9 @@ public class MoveController : MonoBehaviour
         RaycastHit[] hits = new RaycastHit[0];
         Vector3 position = new Vector3(_transform.position.x, _collider.bounds.max.y - _collider.radius, _transform.position.z);
         float distance = JumpCheckDistance;
-        if (Pose != CharacterPose.Crouch)
+        if (Pose != CharacterPose.Stand)
         {
-            // When not crouching, the probe also covers the height still needed to reach full
+            // When not standing, the probe also covers the height still needed to reach full
             // standing size, so standing up is blocked if that space is taken.
             distance += WalkBodySize - _collider.height;
         }
@@ -383,10 +383,8 @@ public class MoveController : MonoBehaviour
         Pose = pose;
         var startTime = Time.timeSinceLevelLoad;
 
-        // The loop runs for CrouchTime whatever time was passed in, while the lerp fraction uses
-        // time; with CrawlTime 0.3 the loop ends at t of about 0.83 and the snap below finishes
-        // the rest.
-        while (Time.timeSinceLevelLoad - startTime < CrouchTime)
+        // The loop runs for the time passed in; the snap below finishes the rest.
+        while (Time.timeSinceLevelLoad - startTime < time)
         {
             float t = (Time.timeSinceLevelLoad - startTime)/time;
             var d_height = _collider.height - Mathf.Lerp(_collider.height, target_size, t);

@@ -204,7 +204,7 @@ public class RoundTests
         Mc.Crouch();
         Harness.Do("wait 0.5");
         BoxCollider ceiling = new GameObject("Ceiling").AddComponent<BoxCollider>();
-        ceiling.transform.position = new Vector3(Pos.x, Mc._collider.bounds.max.y + 0.6f, Pos.z);
+        ceiling.transform.position = new Vector3(Pos.x, Mc._collider.bounds.max.y + 1.5f, Pos.z);
         ceiling.size = new Vector3(4, 1, 4);
         Host.Frame();
         Assert.False(Mc.CanMoveUp);
