@@ -133,8 +133,6 @@ public class HeadBobbing : MonoBehaviour
                 animation_time -= current_state.period;
 
             position = current_state.vertical.Evaluate(animation_time / current_state.period) * current_state.vertical_amplitude;
-            // Slope() also advances this shared clock, so with a slope curve the time runs twice
-            // per frame.
             animation_time += Time.smoothDeltaTime;
             
             // A step sound fires each time the curve starts rising above the current height,
@@ -163,7 +161,6 @@ public class HeadBobbing : MonoBehaviour
         while (true)
         {
             slope = current_state.slope.Evaluate(animation_time / current_state.period) * current_state.slope_amplitude;
-            animation_time += Time.smoothDeltaTime;
 
             yield return slope;
         }

@@ -219,10 +219,20 @@ public class RoundTests
     }
 
     [Fact]
-    public void HeadRollEasesBackOnBothSides()
+    public void StepsKeepTheBobbingPeriodAndHeadRollEasesBackOnBothSides()
     {
         Harness.StartRound();
         Transform bob = Pl.GetComponentInChildren<HeadBobbing>().transform;
+        Harness.Do("click Rules", "touch 0 120 120 Began", "touch 0 120 250 Moved", "wait 0.5");
+        int steps = 0;
+        for (int i = 0; i < 48; i++)
+        {
+            Pl.LeftStepAS.clip = Pl.RightStepAS.clip = null;
+            Host.Frame();
+            if (Pl.LeftStepAS.clip != null || Pl.RightStepAS.clip != null) steps++;
+        }
+        Assert.InRange(steps, 3, 5);
+        Harness.Do("touch 0 120 250 Ended", "wait 1.5");
         foreach (float roll in new[] { -10f, 10f })
         {
             bob.localEulerAngles = new Vector3(0, 0, roll);
