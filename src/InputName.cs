@@ -34,8 +34,8 @@ public class InputName : MonoBehaviour
 
     public void Save()
     {
-        // Nothing happens when the name is unchanged, so the permission request runs only once per
-        // change.
+        // Nothing happens when the name is unchanged; the permission request runs only on the first
+        // save.
         if (SaveData.player_name != field.text)
         {
             SaveData.SetName(field.text);
@@ -46,7 +46,10 @@ public class InputName : MonoBehaviour
                 PhotonNetwork.player.NickName = SaveData.player_name;
             }
             if (ask_pemission)
+            {
                 manager.AskPermission();
+                ask_pemission = false;
+            }
         }
     }
 }

@@ -14,7 +14,7 @@ public class PlayerVoice : MonoBehaviour {
     public bool Active { get { return _active; } }
     private int AudioTime;
 
-    private bool _active = true;
+    private bool _active = false;
     public float activate_delay = 2;
 
 
