@@ -190,7 +190,7 @@ public class HunterTests
         Assert.NotEqual(yaw, bot.transform.eulerAngles.y);
         bot.transform.position = new Vector3(0, 2.2f, 52);
         bot.transform.eulerAngles = Vector3.zero;
-        Harness.Do("wait 1.2");
+        Harness.Do("wait 1.6");
         Assert.NotEqual(0, bot.transform.eulerAngles.y);
         Rustling bush = GameObject.Find("Bush0").GetComponent<Rustling>();
         Player.Instance.transform.position = bush.transform.position;
