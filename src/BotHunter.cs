@@ -34,10 +34,10 @@ public class BotHunter : MonoBehaviour
 
     void change_direction()
     {
-        float val = UnityEngine.Random.Range(0f, 360f);
-        Vector3 eul = transform.eulerAngles;
-        eul.y = val;
-        transform.eulerAngles = eul;
+        float y = UnityEngine.Random.Range(0f, 360f);
+        Vector3 rot = transform.eulerAngles;
+        rot.y = y;
+        transform.eulerAngles = rot;
         start_time = Time.timeSinceLevelLoad;
         time_iter = UnityEngine.Random.Range(2f, 5f);
     }
@@ -66,9 +66,9 @@ public class BotHunter : MonoBehaviour
             Physics.Raycast(ray, out hit);
             if (hit.collider != null)
             {
-                Vector3 a = hit.collider.transform.position - transform.position;
+                Vector3 to_obstacle = hit.collider.transform.position - transform.position;
                 // An obstacle centre within 10 units, squared 100, forces a new heading.
-                if (a.sqrMagnitude < 100) 
+                if (to_obstacle.sqrMagnitude < 100) 
                 {
                     change_direction();
                 }
@@ -76,9 +76,9 @@ public class BotHunter : MonoBehaviour
         }
         timer_raycast += Time.deltaTime;
 
-        Vector3 v = transform.TransformDirection(velocity) * speed;
+        Vector3 level_velocity = transform.TransformDirection(velocity) * speed;
         // Keeps the vertical velocity so gravity still applies.
-        rigid.velocity = new Vector3(v.x, rigid.velocity.y, v.z);
+        rigid.velocity = new Vector3(level_velocity.x, rigid.velocity.y, level_velocity.z);
     }
 
     IEnumerator wait(float t, Action action)

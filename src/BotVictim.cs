@@ -63,8 +63,8 @@ public class BotVictim : Photon.MonoBehaviour {
 			ray = new Ray (transform.position, rigid.velocity);
 			Physics.Raycast (ray, out hit);
 			if (hit.collider != null) {
-				Vector3 left = hit.collider.transform.position - transform.position;
-				if (left.sqrMagnitude < 100) {
+				Vector3 to_obstacle = hit.collider.transform.position - transform.position;
+				if (to_obstacle.sqrMagnitude < 100) {
 					change_direction ();
 				}
 			}

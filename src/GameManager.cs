@@ -143,10 +143,10 @@ public class GameManager : Photon.MonoBehaviour
             role = Roles.Victim;
             // The chosen index is sent buffered to all, including this client, so every client
             // drops the same spawn point and late joiners replay the removal.
-            int a = Random.Range(0, VictimSpawnPoints.Count);
-            _victim.transform.position = VictimSpawnPoints[a].position;
+            int spawn = Random.Range(0, VictimSpawnPoints.Count);
+            _victim.transform.position = VictimSpawnPoints[spawn].position;
             PlayerIsHunter = false;
-            photonView.RPC("SpawnVictim", PhotonTargets.AllBuffered, a);
+            photonView.RPC("SpawnVictim", PhotonTargets.AllBuffered, spawn);
             phantom = PhotonNetwork.Instantiate("PhantomVictim", Vector3.zero, Quaternion.identity, 0).GetComponent<Phantom>();
             phantom.transform.parent = Player.Instance.transform;
             Victim = phantom.GetComponent<Victim>();
@@ -273,43 +273,43 @@ public class GameManager : Photon.MonoBehaviour
         out_text += time % 60;
         out_text += "s ";
 
-        string ms;
+        string message;
         if (Application.systemLanguage == SystemLanguage.Russian)
         {
-            ms = "Время: ";
+            message = "Время: ";
         }
         else
         {
-            ms = "Time: ";
+            message = "Time: ";
         }
-        ms += out_text + "\n";
+        message += out_text + "\n";
 
         if (PlayerIsHunter)
         {
             if (Application.systemLanguage == SystemLanguage.Russian)
             {
-                ms += "Жертв поймано: ";
+                message += "Жертв поймано: ";
             }
             else
             {
-                ms += "Victims catched: ";
+                message += "Victims catched: ";
             }
-            ms += Hunter.VictimCount;
+            message += Hunter.VictimCount;
         }
         else
         {
             if (Application.systemLanguage == SystemLanguage.Russian)
             {
-                ms += "Кукол собрано: ";
+                message += "Кукол собрано: ";
             }
             else
             {
-                ms += "Collected dolls: ";
+                message += "Collected dolls: ";
             }
-            ms += CollectedDoll;
+            message += CollectedDoll;
         }
 
-        return ms;
+        return message;
     }
 
     /// <summary>

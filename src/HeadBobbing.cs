@@ -45,11 +45,11 @@ public class HeadBobbing : MonoBehaviour
             return;
         }
 
-        Vector3 _cachedVelocity = controller._body.velocity;
+        Vector3 velocity = controller._body.velocity;
 
         // Only horizontal speed above 0.1 counts as walking, so falling or jumping in place does
         // not bob.
-        if ((Mathf.Abs(_cachedVelocity.x) > 0.1f || Mathf.Abs(controller._body.velocity.z) > 0.1f) && controller.isGrounded)
+        if ((Mathf.Abs(velocity.x) > 0.1f || Mathf.Abs(velocity.z) > 0.1f) && controller.isGrounded)
         {
             string key = controller.Pose.ToString();
             if (controller.Running)

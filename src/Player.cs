@@ -152,12 +152,12 @@ public class Player : MonoBehaviour
         BodyCollider = GetComponentInChildren<CapsuleCollider>();
         Head = GetComponentInChildren<HeadLeveling>();
 
-        AudioSource[] SOURCES = GetComponentsInChildren<AudioSource>();
+        AudioSource[] sources = GetComponentsInChildren<AudioSource>();
         // Depends on the order of the AudioSources among the children: left step first, then right
         // step, then jump.
-        LeftStepAS = SOURCES[0];
-        RightStepAS = SOURCES[1];
-        JumpAS = SOURCES[2];
+        LeftStepAS = sources[0];
+        RightStepAS = sources[1];
+        JumpAS = sources[2];
 
 
     }

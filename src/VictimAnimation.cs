@@ -25,7 +25,7 @@ public class VictimAnimation : MonoBehaviour
             return;
         }
 
-        float v = rigid.velocity.sqrMagnitude;
+        float sqr_speed = rigid.velocity.sqrMagnitude;
 
         // Acts only when the pose changes, so the collider shifts are applied once and never
         // accumulate.
@@ -68,22 +68,22 @@ public class VictimAnimation : MonoBehaviour
         }
         // AnimAngle is in radians; it is turned into degrees and shifted by 90 before the
         // direction checks.
-        float a = (phantom.AnimAngle * Mathf.Rad2Deg);
-        a -= 90;
-        if (a > 180)
+        float angle = (phantom.AnimAngle * Mathf.Rad2Deg);
+        angle -= 90;
+        if (angle > 180)
         {
-            a -= 360;
+            angle -= 360;
         }
-        if (a < -180)
+        if (angle < -180)
         {
-            a += 360;
+            angle += 360;
         }
         if (crouch)
         {
-            // v is the squared speed, so a threshold of 1 means a speed above 1 unit per second.
-            if (v > 1)
+            // The speed is squared, so a threshold of 1 means a speed above 1 unit per second.
+            if (sqr_speed > 1)
             {
-                if (Mathf.Abs(a) < 90)
+                if (Mathf.Abs(angle) < 90)
                 {
                     anim.SetBool("Stealth Forward", true);
                     anim.SetBool("Stealth Back", false);
@@ -104,12 +104,12 @@ public class VictimAnimation : MonoBehaviour
 
         else
         {
-            if (v > 1)
+            if (sqr_speed > 1)
             {
                 walk = true;
                 // Standing: within 45° of zero is forward, beyond 135° is back, negative is right
                 // and positive is left.
-                if (Mathf.Abs(a) < 45)
+                if (Mathf.Abs(angle) < 45)
                 {
 
                     anim.SetBool("Running Forward", true);
@@ -117,7 +117,7 @@ public class VictimAnimation : MonoBehaviour
                     anim.SetBool("Walking Left", false);
                     anim.SetBool("Walking Right", false);
                 }
-                else if (Mathf.Abs(a) > 135)
+                else if (Mathf.Abs(angle) > 135)
                 {
 
                     anim.SetBool("Running Forward", false);
@@ -125,7 +125,7 @@ public class VictimAnimation : MonoBehaviour
                     anim.SetBool("Walking Left", false);
                     anim.SetBool("Walking Right", false);
                 }
-                else if (Mathf.Sign(a) == -1)
+                else if (Mathf.Sign(angle) == -1)
                 {
                     anim.SetBool("Running Forward", false);
                     anim.SetBool("Walking Back", false);
@@ -133,7 +133,7 @@ public class VictimAnimation : MonoBehaviour
                     anim.SetBool("Walking Right", true);
                 }
 
-                else if (Mathf.Sign(a) == 1)
+                else if (Mathf.Sign(angle) == 1)
                 {
 
                     anim.SetBool("Running Forward", false);
