@@ -8,14 +8,14 @@ public class InputName : MonoBehaviour
     public GameObject input_panel_buttons;
     public PhotonConnection manager;
 
-    private bool ask_pemission;
+    private bool ask_permission;
 
     /// <summary>
     /// A missing saved name marks a first save, which then asks for permission.
     /// </summary>
     void OnEnable()
     {
-        ask_pemission = SaveData.player_name == string.Empty;
+        ask_permission = SaveData.player_name == string.Empty;
         field.text = SaveData.player_name;
         OnEnterEnd();
     }
@@ -45,10 +45,10 @@ public class InputName : MonoBehaviour
             {
                 PhotonNetwork.player.NickName = SaveData.player_name;
             }
-            if (ask_pemission)
+            if (ask_permission)
             {
                 manager.AskPermission();
-                ask_pemission = false;
+                ask_permission = false;
             }
         }
     }

@@ -174,17 +174,17 @@ public class MoveController : MonoBehaviour
 
     void Sight(float sight_x, float sight_y)
     {
-        Vector3 eler = VerticalCameraRotation.localRotation.eulerAngles;
+        Vector3 euler = VerticalCameraRotation.localRotation.eulerAngles;
         // With no inversion, positive sight_y lowers the x Euler angle, which pitches the camera
         // up.
-        eler.x = eler.x - (!InvertYMouse ? Sensitivity * YSensitivity * sight_y : -Sensitivity * YSensitivity * sight_y);
+        euler.x = euler.x - (!InvertYMouse ? Sensitivity * YSensitivity * sight_y : -Sensitivity * YSensitivity * sight_y);
         // Maps the value to -180 to 180 so the clamp against ViewAngle works on both sides of
         // level.
-        if (eler.x < -180) eler.x = eler.x + 360;
-        if (eler.x > 180) eler.x = eler.x - 360;
-        eler.x = Mathf.Clamp(eler.x, -ViewAngle, ViewAngle);
+        if (euler.x < -180) euler.x = euler.x + 360;
+        if (euler.x > 180) euler.x = euler.x - 360;
+        euler.x = Mathf.Clamp(euler.x, -ViewAngle, ViewAngle);
         // Rotates by the difference from the current angles rather than setting them.
-        VerticalCameraRotation.Rotate(eler - VerticalCameraRotation.localRotation.eulerAngles);
+        VerticalCameraRotation.Rotate(euler - VerticalCameraRotation.localRotation.eulerAngles);
         _transform.localRotation = Quaternion.Euler(_transform.localEulerAngles + new Vector3(0, Sensitivity*sight_x, 0));
     }
 
@@ -406,7 +406,7 @@ public class MoveController : MonoBehaviour
 
    
 
-    private IEnumerator chake_head(float angle)
+    private IEnumerator shake_head(float angle)
     {
 
         float current_angle = SlopeCameraRotation.localEulerAngles.z;

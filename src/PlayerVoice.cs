@@ -18,14 +18,14 @@ public class PlayerVoice : MonoBehaviour {
     public float activate_delay = 2;
 
 
-    public void PlayPain(float streight, float volume = 1)
+    public void PlayPain(float strength, float volume = 1)
     {
         // A new pain sound never cuts off one that is already playing.
         if (!VoiceAS.isPlaying)
         {
             // strength from 0 to 1 picks a clip from the lightest to the strongest pain, for
             // example 0.5 with 5 clips gives index 2.
-            int index = (int)(streight * (Pain.Length - 1));
+            int index = (int)(strength * (Pain.Length - 1));
             VoiceAS.clip = Pain[index];
             VoiceAS.volume = volume;
             VoiceAS.Play();

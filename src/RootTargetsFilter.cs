@@ -10,8 +10,8 @@ public class RootTargetsFilter : MonoBehaviour {
 
 	void Start () {
 		GameManager.Instance.Hunter.filter = this;
-		List<Victim> vitims = GameManager.Instance.OtherVictims;
-		for (int i = 0; i < vitims.Count; i++) {
+		List<Victim> victims = GameManager.Instance.OtherVictims;
+		for (int i = 0; i < victims.Count; i++) {
 			// Start resets the markers for every registered victim and hides them.
 			players [i].transform.localScale = Vector3.one;
 			players[i].gameObject.SetActive (false);
@@ -19,12 +19,12 @@ public class RootTargetsFilter : MonoBehaviour {
 	}
 
 	public void Filter () {
-		List<Victim> vitims = GameManager.Instance.OtherVictims;
-		for (int i = 0; i < vitims.Count; i++) {
+		List<Victim> victims = GameManager.Instance.OtherVictims;
+		for (int i = 0; i < victims.Count; i++) {
 			players [i].transform.localScale = Vector3.one;
 			players [i].cap.enabled = false;
 			// Dead victims get no marker.
-			players [i].gameObject.SetActive (!vitims [i].Dead);
+			players [i].gameObject.SetActive (!victims [i].Dead);
 		}
 	}
 

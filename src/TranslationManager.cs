@@ -12,7 +12,7 @@ public class TranslationManager : MonoBehaviour
     public TextAsset XmlFile;
 
     private SystemLanguage _language;
-    private bool _initialzied;
+    private bool _initialized;
 
     private XmlDocument _translationXml;
 
@@ -38,14 +38,14 @@ public class TranslationManager : MonoBehaviour
 
     public static bool Initialized
     {
-        get { return Instance != null && Instance._initialzied; }
+        get { return Instance != null && Instance._initialized; }
     }
 
     public string GetTranslation(string parameter)
     {
 
         // Lookups return error strings instead of throwing or returning null.
-        if (!_initialzied) return "Err:NotInitialized";
+        if (!_initialized) return "Err:NotInitialized";
 
         if (_translationXml.DocumentElement != null)
         {
@@ -83,7 +83,7 @@ public class TranslationManager : MonoBehaviour
         if (XmlFile == null) return;
 
         _translationXml.LoadXml(XmlFile.text);
-        _initialzied = true;
+        _initialized = true;
     }
 
     public void SetLanguage(SystemLanguage l)
