@@ -63,11 +63,11 @@ public class CanvasElements : MonoBehaviour {
 
 	public RageIcons SenceIcons;
 
-	private System.Collections.IEnumerator flair_co;
+	private IEnumerator flair_co;
 
-	private System.Collections.IEnumerator sprint_co;
+	private IEnumerator sprint_co;
 
-	private System.Collections.IEnumerator damage_co;
+	private IEnumerator damage_co;
 
 	/// <summary>
 	/// First instance becomes the singleton; a duplicate destroys only this component, not its

@@ -161,14 +161,14 @@ public class GameManager : Photon.MonoBehaviour
             for (int i = 0; i < ChestCount; i++)
             {
                 int spawn = Random.Range(0, ChestSpawnPoints.Count);
-                GameObject c = PhotonNetwork.Instantiate("Chest", ChestSpawnPoints[spawn].position, ChestSpawnPoints[spawn].rotation, 0);
+                PhotonNetwork.Instantiate("Chest", ChestSpawnPoints[spawn].position, ChestSpawnPoints[spawn].rotation, 0);
                 ChestSpawnPoints.RemoveAt(spawn);
             }
 
             // Every point left over gets an empty chest, so all points end up used.
             for (int i = 0; i < ChestSpawnPoints.Count; i++)
             {
-                GameObject c = PhotonNetwork.Instantiate("ChestEmpty", ChestSpawnPoints[i].position, ChestSpawnPoints[i].rotation, 0);
+                PhotonNetwork.Instantiate("ChestEmpty", ChestSpawnPoints[i].position, ChestSpawnPoints[i].rotation, 0);
             }
 
             if ((string)PhotonNetwork.player.CustomProperties["Role"] == Roles.Hunter.ToString())
@@ -178,8 +178,7 @@ public class GameManager : Photon.MonoBehaviour
                 // entry.
                 for (int i = 0; i < OnlineManager.Instance.bot_count; i++)
                 {
-                    int vc = OtherVictims.Count;
-                    GameObject bot = Instantiate(VictimBot[vc]);
+                    GameObject bot = Instantiate(VictimBot[OtherVictims.Count]);
                     // The exclusive upper bound with -1 means the last spawn point is never picked
                     // for a bot.
                     int rand = Random.Range(0, VictimSpawnPoints.Count - 1);
@@ -189,12 +188,11 @@ public class GameManager : Photon.MonoBehaviour
             else
             {
                 GameObject bot;
-                int ind, vc, rand;
+                int ind, rand;
                 // One bot slot becomes the hunter bot, so only bot_count - 1 victim bots are made.
                 for (ind = 0; ind < OnlineManager.Instance.bot_count - 1; ind++)
                 {
-                    vc = OtherVictims.Count;
-                    bot = Instantiate(VictimBot[vc]);
+                    bot = Instantiate(VictimBot[OtherVictims.Count]);
                     rand = Random.Range(0, VictimSpawnPoints.Count - 1);
                     bot.transform.position = VictimSpawnPoints[rand].position;
                 }
@@ -328,7 +326,7 @@ public class GameManager : Photon.MonoBehaviour
         if (PlayerIsHunter)
         {
             earned += (int)((Hunter.VictimCount * 100f) / 3f);
-            SaveData.SetVictims((int)Hunter.VictimCount);
+            SaveData.SetVictims(Hunter.VictimCount);
         }
         else
         {

@@ -229,12 +229,11 @@ public class MoveController : MonoBehaviour
 
 	bool CheckGrounded()
 	{
-        RaycastHit[] hits = new RaycastHit[0];
         // The sphere centre sits one radius above the collider's bottom, and the cast reaches 0.2
         // units down with a radius of 0.85 times the collider radius.
         Vector3 position = new Vector3(_transform.position.x, _collider.bounds.min.y + _collider.radius, _transform.position.z);
         
-        hits = Physics.SphereCastAll(position, _collider.radius * 0.85f, Vector3.down, 0.2f, JumpCheckMask);
+        RaycastHit[] hits = Physics.SphereCastAll(position, _collider.radius * 0.85f, Vector3.down, 0.2f, JumpCheckMask);
 		bool isGrounded = hits.Length > 0;
         if (isGrounded)
             _ground = hits[0];
@@ -249,7 +248,6 @@ public class MoveController : MonoBehaviour
 
     bool CheckCanMoveUp()
     {
-        RaycastHit[] hits = new RaycastHit[0];
         Vector3 position = new Vector3(_transform.position.x, _collider.bounds.max.y - _collider.radius, _transform.position.z);
         float distance = JumpCheckDistance;
         if (Pose != CharacterPose.Stand)
@@ -258,7 +256,7 @@ public class MoveController : MonoBehaviour
             // standing size, so standing up is blocked if that space is taken.
             distance += WalkBodySize - _collider.height;
         }
-        hits = Physics.SphereCastAll(position, _collider.radius, Vector3.up, distance, JumpCheckMask);
+        RaycastHit[] hits = Physics.SphereCastAll(position, _collider.radius, Vector3.up, distance, JumpCheckMask);
         // The assignment stores the result in CanMoveUp for Jump and StandUp to read.
         return (CanMoveUp = (hits.Length == 0));
 
@@ -299,7 +297,7 @@ public class MoveController : MonoBehaviour
         }
         // Sideways input above 1/√2, about 0.707, or any backward input halves speed, except for
         // the hunter.
-        if (!GameManager.Instance.PlayerIsHunter && (Mathf.Abs(AxisMoveX) > ((float)1/Mathf.Sqrt(2)) || AxisMoveY < 0))
+        if (!GameManager.Instance.PlayerIsHunter && (Mathf.Abs(AxisMoveX) > (1/Mathf.Sqrt(2)) || AxisMoveY < 0))
         {
             Speed *= 0.5f;
         }
@@ -336,9 +334,8 @@ public class MoveController : MonoBehaviour
         // The change is clamped per axis to maxVelocityChange, and y is zeroed so gravity and
         // jumps keep their own vertical motion.
         Vector3 velocity = targetVelocity - _body.velocity;
-        float maxVelocity = maxVelocityChange;
-        velocity.x = Mathf.Clamp(velocity.x, -maxVelocity, maxVelocity);
-        velocity.z = Mathf.Clamp(velocity.z, -maxVelocity, maxVelocity);
+        velocity.x = Mathf.Clamp(velocity.x, -maxVelocityChange, maxVelocityChange);
+        velocity.z = Mathf.Clamp(velocity.z, -maxVelocityChange, maxVelocityChange);
         velocity.y = 0;
         _body.AddForce(velocity, ForceMode.VelocityChange);
     }

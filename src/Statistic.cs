@@ -19,7 +19,7 @@ public class Statistic : MonoBehaviour {
 		StudentHeader.text = Application.systemLanguage == SystemLanguage.Russian ? "Студент" : "Student";
 		// Fill is progress toward the next rank, e.g. 30 of 120 points gives 0.25; a zero from
 		// GetRankUp would make this infinite or NaN.
-		rank_points.fillAmount = (float)SaveData.rank_points / (float)SaveData.GetRankUp ();
+		rank_points.fillAmount = (float)SaveData.rank_points / SaveData.GetRankUp ();
 		// Each counter line is a localized label followed by the stored number, so the label is
 		// assigned first and the value appended.
 		slender_wins.text = Application.systemLanguage == SystemLanguage.Russian ? "Побед " : "Wins ";

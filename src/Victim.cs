@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -116,7 +115,7 @@ public class Victim : Photon.MonoBehaviour {
 		// Only the owner runs the curse, since it edits local movement speed and the screen
 		// overlay.
 		if (player == PhotonNetwork.player) {
-			UnityEngine.Debug.Log ("curse");
+			Debug.Log ("curse");
 			if (curse != null) {
 				StopCoroutine (curse);
 			}
