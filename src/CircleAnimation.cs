@@ -11,14 +11,14 @@ public class CircleAnimation : MonoBehaviour
     public float period = 1f;
     public Sprite white;
     public Sprite red;
-    bool w;
+    bool is_white;
 
     void Awake()
     {
         // Uses time since level load so the blink restarts with each scene.
         timer = Time.timeSinceLevelLoad;
         image.sprite = white;
-        w = true;
+        is_white = true;
     }
 
     void Update()
@@ -26,8 +26,8 @@ public class CircleAnimation : MonoBehaviour
         if (Time.timeSinceLevelLoad - timer > period)
         {
             timer = Time.timeSinceLevelLoad;
-            w = !w;
-            if (w)
+            is_white = !is_white;
+            if (is_white)
             {
                 image.sprite = white;
             }

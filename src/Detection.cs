@@ -146,8 +146,8 @@ public class Detection : Photon.MonoBehaviour
         circle.transform.position = ViewportPosition;
         // Shows the marker only within the central 60% of the canvas width, 30% either side of
         // centre.
-        float val = 0.3f * canvasRect.rect.width * canvasRect.localScale.x;
-        if (Mathf.Abs(ViewportPosition.x) < val)
+        float dist = 0.3f * canvasRect.rect.width * canvasRect.localScale.x;
+        if (Mathf.Abs(ViewportPosition.x) < dist)
         {
             if (!active_circle)
             {
