@@ -231,6 +231,7 @@ public class Victim : Photon.MonoBehaviour {
 		if (Dead) {
 			if (photonView.owner == PhotonNetwork.player && !phantom.bot) {
 				Player.Instance.Hp = HP;
+				CanvasElements.Instance.HpBarVictim.FillAmount (Player.Instance.Hp / maxHp);
 				// The lose screen is delayed 3 seconds so the death sound and effects play first.
 				StartCoroutine (wait (3, GameManager.Instance.Lose));
 			}

@@ -236,6 +236,9 @@ public class VictimTests
             Host.Run(3.5f);
             Assert.Equal(5, mc.WalkSpeed);
             Assert.False(curse.enabled);
+            v.HitVictim(100, v.photonView.owner);
+            Host.Run(0.1f);
+            Assert.Contains("image VictimHpBar: 0.00", Harness.Screen());
         }
     }
 
